@@ -30,7 +30,6 @@ public class CreateMaterials : MonoBehaviour {
                     mat.name = (textureObj as Texture).name;
                     mat.SetFloat("_Glossiness", 0.2f);
                     mat.SetFloat("_Metallic", 0.15f);
-                    // SaveObjectToFile has an empty body, so no .mat file is written.
                     SaveObjectToFile(mat, "Assets/Resources/Textures/" + saveMaterialsFolder + "/" + mat.name + ".mat");
                 }
             }
@@ -40,5 +39,6 @@ public class CreateMaterials : MonoBehaviour {
 
     public static void SaveObjectToFile(Object obj, string fileName)
     {
+        UnityEditor.AssetDatabase.CreateAsset(obj, fileName);
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using UnityEngine;
-using UnityEngine.Rendering;
 using UnityStandardAssets.Characters.FirstPerson;
 using Random = System.Random;
 
