@@ -155,6 +155,7 @@ namespace UnityEngine
 
         internal override void ResetCopy()
         {
+            slots = (Material[])slots.Clone();
             ownCopies = false;
         }
     }
