@@ -39,8 +39,9 @@ namespace UnityEngine
         {
             MeshFilter filter = GetComponent<MeshFilter>();
             if (filter == null || filter.sharedMesh == null) return;
-            center = filter.sharedMesh.bounds.center;
-            size = filter.sharedMesh.bounds.size;
+            Bounds bounds = filter.sharedMesh.bounds;
+            center = bounds.center;
+            size = bounds.size;
         }
 
         internal override Bounds LocalBounds()
