@@ -374,10 +374,10 @@ public class LoadObj : MonoBehaviour {
                         // UVs are set after the triangles. The vertex list and the UV list were
                         // filled in step, so their lengths match.
                         mesh.uv = brushUv.ToArray();
-                        if (brush.GetComponent<MeshFilter>().mesh.subMeshCount > 1) {
+                        if (brush.GetComponent<MeshFilter>().sharedMesh.subMeshCount > 1) {
                             mesh.uv2 = brushUv.ToArray();
                         }
-                        if (brush.GetComponent<MeshFilter>().mesh.subMeshCount > 2) {
+                        if (brush.GetComponent<MeshFilter>().sharedMesh.subMeshCount > 2) {
                             mesh.uv3 = brushUv.ToArray();
                         }
                         brush.GetComponent<MeshFilter>().sharedMesh.RecalculateBounds();

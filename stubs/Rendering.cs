@@ -34,7 +34,7 @@ namespace UnityEngine
     public class Mesh : Object
     {
         Vector3[] vertexArray = new Vector3[0];
-        readonly List<int[]> submeshes = new List<int[]> { new int[0] };
+        List<int[]> submeshes = new List<int[]> { new int[0] };
         public Vector2[] uv, uv2, uv3;
 
         public Vector3[] vertices
@@ -71,6 +71,13 @@ namespace UnityEngine
             submeshes[submesh] = triangles.ToArray();
         }
 
+        internal Mesh Copy()
+        {
+            Mesh copy = (Mesh)MemberwiseClone();
+            copy.submeshes = new List<int[]>(submeshes);
+            return copy;
+        }
+
         public uint GetIndexCount(int submesh)
         {
             return (uint)submeshes[submesh].Length;
@@ -90,15 +97,37 @@ namespace UnityEngine
 
     public class MeshFilter : Component
     {
-        public Mesh sharedMesh;
+        Mesh shared;
+        bool ownCopy;
+
+        public Mesh sharedMesh
+        {
+            get { return shared; }
+            set
+            {
+                shared = value;
+                ownCopy = false;
+            }
+        }
 
         /// <summary>
-        /// The object's mesh itself (Unity may hand out a copy); a new one when there is none.
+        /// The filter's own copy of its mesh, made on first reading and shown from then on; a new
+        /// one when there is none.
         /// </summary>
         public Mesh mesh
         {
-            get { return sharedMesh ?? (sharedMesh = new Mesh()); }
+            get
+            {
+                if (!ownCopy) shared = shared == null ? new Mesh() : shared.Copy();
+                ownCopy = true;
+                return shared;
+            }
             set { sharedMesh = value; }
+        }
+
+        internal override void ResetCopy()
+        {
+            ownCopy = false;
         }
     }
 

@@ -21,6 +21,7 @@ public class LevelTests
         Assert.Equal(new uint[] { 6, 30 }, new[] { mesh.GetIndexCount(0), mesh.GetIndexCount(1) });
         Assert.Equal(new[] { "floor1", "wall1" }, floor.GetComponent<MeshRenderer>().sharedMaterials.Select(m => m.name.Split(" ")[0]));
         Assert.Equal(24, mesh.uv.Length);
+        Assert.Equal(24, mesh.uv2.Length);
         Assert.NotNull(floor.GetComponent<MeshCollider>());
         GameObject water = GameObject.Find("entity0_brush1");
         Assert.True(water.GetComponent<BoxCollider>().isTrigger);
