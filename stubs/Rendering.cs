@@ -40,7 +40,11 @@ namespace UnityEngine
         public Vector3[] vertices
         {
             get { return (Vector3[])vertexArray.Clone(); }
-            set { vertexArray = (Vector3[])value.Clone(); }
+            set
+            {
+                vertexArray = (Vector3[])value.Clone();
+                bounds = Bounds.Enclosing(vertexArray);
+            }
         }
 
         /// <summary>
@@ -84,11 +88,11 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Computed from the vertices whenever it is read.
+        /// Computed from the vertices when they are set.
         /// </summary>
-        public Bounds bounds { get { return Bounds.Enclosing(vertexArray); } }
+        public Bounds bounds { get; private set; }
 
-        // Bounds are computed on reading; normals and tangents only serve drawing, which is not
+        // Bounds follow the vertices; normals and tangents only serve drawing, which is not
         // rebuilt.
         public void RecalculateBounds() { }
         public void RecalculateNormals() { }
